@@ -64,6 +64,7 @@ public class AdManager
     public const string MP_BannerAd = "YOUR_MOPUB_BANNER_AD_UNIT_ID";
     public const string MP_AllInterstitial = "YOUR_MOPUB_INTERSTITIAL_AD_UNIT_ID";
     public const string MP_VIDEO = "YOUR_MOPUB_VIDEO_AD_UNIT_ID";
+    static string MP_RequestedUnit = MP_AllInterstitial;
         
     public static BannerView bannerView;
 
@@ -215,6 +216,7 @@ public class AdManager
             {
                 Debug.Log("AD_LOG: Loading Interstitial. Ad State: " + MoPubManager.INTERSTITIAL_AD_STATE);
                 MoPubAndroid.requestInterstitialAd(MP_AllInterstitial, string.Empty);
+                MP_RequestedUnit = MP_AllInterstitial;
                 MoPubManager.INTERSTITIAL_AD_STATE = MoPubManager.INTERSTITIAL_STATES.LOADING;
             } else
             {
@@ -237,6 +239,7 @@ public class AdManager
             {
                 Debug.Log("AD_LOG: Loading Interstitial. Ad State: " + MoPubManager.INTERSTITIAL_AD_STATE);
                 MoPubAndroid.requestInterstitialAd(MP_VIDEO, string.Empty);
+                MP_RequestedUnit = MP_VIDEO;
                 MoPubManager.INTERSTITIAL_AD_STATE = MoPubManager.INTERSTITIAL_STATES.LOADING;
             }
             else
@@ -254,9 +257,8 @@ public class AdManager
             Debug.Log("AD_LOG: Mopub full show");
             if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.AVAILABLE)
             {
-                // Always shows with the interstitial unit id, even when the loaded ad came from
-                // the video unit.
-                MoPubAndroid.showInterstitialAd(MP_AllInterstitial);
+                // Shows the unit whose ad was last asked for: the interstitial or the video.
+                MoPubAndroid.showInterstitialAd(MP_RequestedUnit);
                 MoPubManager.INTERSTITIAL_AD_STATE = MoPubManager.INTERSTITIAL_STATES.SHOWING;
             }
             else

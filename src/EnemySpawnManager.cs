@@ -67,8 +67,7 @@ public class EnemySpawnManager : MonoBehaviour {
             escapeCheckPoint.transform.position = def.EscapeCheckPint.position;
             escapeCheckPoint.transform.rotation = def.EscapeCheckPint.rotation;
             safeArea.transform.position = def.SafeArea.position;
-            // The rotation comes from the def's own transform, not from SafeArea.
-            safeArea.transform.rotation = def.transform.rotation;
+            safeArea.transform.rotation = def.SafeArea.rotation;
             wife.GetComponent<CivIllansEnabling>().SettingTransform(safeArea);
         }
         else

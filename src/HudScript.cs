@@ -124,11 +124,10 @@ public class HudScript : MonoBehaviour
 	public void onHealthPicked(int val)
 	{
 		HealthController healthcontroller = GameObject.FindGameObjectWithTag (Constants.TANK3D_TAG_PLAYER).GetComponent <HealthController>();
-		// Health is only raised while the tank is alive and below full, but it is not capped, so a
-		// pickup can push it past TotalHealth.
+		// Health is only raised while the tank is alive and below full, and never past TotalHealth.
 		if (healthcontroller.health != 0 && healthcontroller.health < healthcontroller.TotalHealth) 
 		{
-			healthcontroller.health += val;
+			healthcontroller.health = Mathf.Min(healthcontroller.health + val, healthcontroller.TotalHealth);
 		}
 		// If health and TotalHealth are both ints, this division truncates to 0 or 1.
 		updateHealthBar (healthcontroller.health / healthcontroller.TotalHealth);
@@ -210,7 +209,7 @@ public class HudScript : MonoBehaviour
 
 	IEnumerator onMenuPressedRoutine()
 	{
-		if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.LOADED) {
+		if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.AVAILABLE) {
 			AdManager.ShowMopub ();
 			// Gives the interstitial one second to appear before the scene changes.
 			yield return new WaitForSeconds (1);
@@ -236,7 +235,7 @@ public class HudScript : MonoBehaviour
 
 	IEnumerator onNextPressedRoutine()
 	{
-		if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.LOADED) {
+		if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.AVAILABLE) {
 			AdManager.ShowMopub ();
 			yield return new WaitForSeconds (1);
 		}
@@ -344,7 +343,7 @@ public class HudScript : MonoBehaviour
 
 	IEnumerator onRetryPressedRoutine()
 	{
-		if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.LOADED) {
+		if (MoPubManager.INTERSTITIAL_AD_STATE == MoPubManager.INTERSTITIAL_STATES.AVAILABLE) {
 			AdManager.ShowMopub ();
 			yield return new WaitForSeconds (1);
 		}

@@ -38,6 +38,11 @@ public class InAppScreenHandler : MonoBehaviour {
 		// labels.
 		InAppHandler.CashPurchased += updateCash;
 	}
+	void onGetCash(){
+		Constants.CashSelected = true;
+		CashPanel.SetActive(true);
+		CoinsPanel.SetActive(false);
+	}
 	void OnDisable(){
 		
 		InAppHandler.AdStatusRecieved-=AdStatus;
@@ -50,7 +55,7 @@ public class InAppScreenHandler : MonoBehaviour {
 	}
 
 	void reloadCash(){
-		coinCurrency.text = ""+PreferenceManager.getPlayerCash();
+		coinCurrency.text = ""+PreferenceManager.getPlayerCoins();
 		cashCurrency.text = ""+PreferenceManager.getPlayerCash();
 	}
 	

@@ -395,8 +395,8 @@ public class MainMenu : MonoBehaviour
     void OnEnergyPressed()
     {
         isEnergyView = true;
-        // RemainingSeconds is divided by 600, not 60, and the result is shown as the energy time.
-        int _remainingMins = (int)(EnergyManager.RemainingSeconds / 600);
+        // RemainingSeconds is shown in minutes as the energy time.
+        int _remainingMins = (int)(EnergyManager.RemainingSeconds / 60);
         energyTime.text = (_remainingMins).ToString();
         // The refill button appears only below 10, the full energy value assumed here.
         energyFillButton.SetActive(EnergyManager.EnergyValue < 10);

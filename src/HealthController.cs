@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class HealthController : MonoBehaviour
+{
+    public float health = 100;
+    public float TotalHealth = 100;
+    public int dropType;
+    public int dropValue;
+    public bool canGiveBonus = true;
+    public ObjectType characterType;
+    /// <summary>Raised once, when health reaches 0.</summary>
+    public event System.Action<GameObject> onDeath = delegate { };
+    bool isDead;
+
+    public void TakeDamage(float amount)
+    {
+        if (isDead)
+        {
+            return;
+        }
+        health -= amount;
+        if (health <= 0)
+        {
+            health = 0;
+            isDead = true;
+            onDeath(gameObject);
+        }
+    }
+
+    public enum ObjectType
+    {
+        ENEMY,
+        FURNITURE
+    }
+}

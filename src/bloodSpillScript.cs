@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class bloodSpillScript : MonoBehaviour
+{
+    public GameObject blood;
+
+    public void spillBlood()
+    {
+        blood.SetActive(true);
+    }
+}
