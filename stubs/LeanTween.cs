@@ -1,6 +1,6 @@
-// Stand-in for the LeanTween tweening plug-in: each tween brings a transform value to its target
-// over its time on the engine loop, then calls onComplete. Ease curves are not modelled: every
-// tween moves linearly.
+// Stand-in for the LeanTween tweening plug-in: each tween brings a transform value (one axis, or
+// all three) to its target over its time on the engine loop, then calls onComplete. Ease curves
+// are not modelled: every tween moves linearly.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,22 +50,22 @@ public static class LeanTween
 
     public static LTDescr rotateX(GameObject go, float to, float time)
     {
-        return Add(go, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = v, v => new Vector3(to, v.y, v.z));
+        return Add(go, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = new Vector3(v.x, t.localEulerAngles.y, t.localEulerAngles.z), v => new Vector3(to, v.y, v.z));
     }
 
     public static LTDescr rotateY(GameObject go, float to, float time)
     {
-        return Add(go, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = v, v => new Vector3(v.x, to, v.z));
+        return Add(go, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = new Vector3(t.localEulerAngles.x, v.y, t.localEulerAngles.z), v => new Vector3(v.x, to, v.z));
     }
 
     public static LTDescr rotateZ(GameObject go, float to, float time)
     {
-        return Add(go, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = v, v => new Vector3(v.x, v.y, to));
+        return Add(go, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = new Vector3(t.localEulerAngles.x, t.localEulerAngles.y, v.z), v => new Vector3(v.x, v.y, to));
     }
 
     public static LTDescr moveLocalY(GameObject go, float to, float time)
     {
-        return Add(go, time, t => t.localPosition, (t, v) => t.localPosition = v, v => new Vector3(v.x, to, v.z));
+        return Add(go, time, t => t.localPosition, (t, v) => t.localPosition = new Vector3(t.localPosition.x, v.y, t.localPosition.z), v => new Vector3(v.x, to, v.z));
     }
 
     public static LTDescr moveLocal(GameObject go, Vector3 to, float time)

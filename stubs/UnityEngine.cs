@@ -511,7 +511,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!field.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(field.FieldType))
+                        if (field.GetCustomAttribute<NonSerializedAttribute>() == null && !typeof(Delegate).IsAssignableFrom(field.FieldType))
                         {
                             field.SetValue(pair.Value, Remap(field.GetValue(pair.Key), map));
                         }
