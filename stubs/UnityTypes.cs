@@ -185,7 +185,7 @@ namespace UnityEngine
 
         static Component Fill(GameObject owner, Type type, JsonElement json)
         {
-            Component c = owner.AddComponent(type);
+            Component c = type == typeof(Transform) ? owner.transform : owner.AddComponent(type);
             foreach (JsonProperty p in json.EnumerateObject())
             {
                 if (p.Name == "position" || p.Name == "rotation")

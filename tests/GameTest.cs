@@ -32,7 +32,7 @@ public abstract class GameTest
     {
         Constants.Selected_Level = level;
         Application.LoadLevel(scene);
-        Engine.Run(0.04f);
+        Engine.Run(0.1f);
     }
 
     protected static void Do(params string[] lines)
