@@ -321,7 +321,7 @@ namespace UnityEngine
         internal static readonly List<Timer> timers = new List<Timer>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Action> nextFrame = new List<Action>();
-        internal static float time;
+        internal static double time;
         internal static int frame;
         internal static int holding;
         internal static string pendingScene;
@@ -330,7 +330,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float at;
+            public double at;
         }
 
         class Routine
@@ -338,7 +338,7 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public IEnumerator body;
             public int frame;
-            public float at;
+            public double at;
         }
 
         internal static IEnumerable<GameObject> SceneObjects()
