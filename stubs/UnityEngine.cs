@@ -25,7 +25,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            GameObject go = obj as GameObject ?? ((Component)obj).gameObject;
+            GameObject go = (GameObject)obj;
             if (go.inScene && go.activeInHierarchy)
             {
                 Engine.Disable(go);
@@ -91,15 +91,7 @@ namespace UnityEngine
 
         internal bool inScene
         {
-            get
-            {
-                GameObject root = this;
-                while (root.transform.parent != null)
-                {
-                    root = root.transform.parent.gameObject;
-                }
-                return !destroyed && !root.asset;
-            }
+            get { return !destroyed && !root.asset; }
         }
 
         internal GameObject root
@@ -347,7 +339,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs an action on the next frame, as a plug-in's callback would arrive.</summary>
-        public static void Later(Action action)
+        internal static void Later(Action action)
         {
             nextFrame.Add(action);
         }
@@ -420,7 +412,7 @@ namespace UnityEngine
         /// Destroys the scene's objects but those kept by DontDestroyOnLoad, has the host build the
         /// named scene, then lets Awake and OnEnable run on what it built.
         /// </summary>
-        public static void LoadScene(string scene)
+        internal static void LoadScene(string scene)
         {
             foreach (GameObject go in objects.Where(o => o.transform.parent == null && !o.keep).ToList())
             {
