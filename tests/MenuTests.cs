@@ -68,11 +68,11 @@ public class MenuTests : GameTest
     {
         Load("Menu");
         PlayerPrefs.SetInt("Energy", 0);
-        PlayerPrefs.SetString("EnergySince", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
+        PlayerPrefs.SetString("EnergySince", (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 30).ToString());
         Do("tap 1 OnPlayPressed", "wait 3");
         Assert.Equal("Menu", Scene);
         Assert.True(Shown("Energy"));
-        Assert.Equal("10", Text("energyTime"));
+        Assert.Equal("9", Text("energyTime"));
     }
 
     [Fact]
