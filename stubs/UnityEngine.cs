@@ -363,7 +363,8 @@ namespace UnityEngine
             nextFrame.Clear();
             callbacks.ForEach(a => a());
             List<MonoBehaviour> live = SceneObjects().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
-            foreach (MonoBehaviour mb in live.Where(b => !b.started && b.enabled))
+            Func<MonoBehaviour, bool> running = b => b.enabled && b.gameObject.inScene && b.gameObject.activeInHierarchy;
+            foreach (MonoBehaviour mb in live.Where(b => !b.started && running(b)))
             {
                 mb.started = true;
                 MethodInfo start = Method(mb.GetType(), "Start");
@@ -376,7 +377,7 @@ namespace UnityEngine
                     Call(mb, "Start", null);
                 }
             }
-            foreach (MonoBehaviour mb in live.Where(b => b.started && b.enabled && b.gameObject.inScene && b.gameObject.activeInHierarchy))
+            foreach (MonoBehaviour mb in live.Where(b => b.started && running(b)))
             {
                 Call(mb, "Update", null);
             }
