@@ -61,11 +61,7 @@ public static class Host
         }
         else if (words[0] == "show" && words.Length == 2)
         {
-            GameObject go;
-            if (!Scenes.built.TryGetValue(words[1], out go))
-            {
-                go = GameObject.Find(words[1]);
-            }
+            GameObject go = Scenes.Find(words[1]);
             Console.WriteLine(go == null ? "error: no object " + words[1] : Show(go));
         }
         else

@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Scenes
 {
     /// <summary>The objects the current scene was built with, active or not, by name.</summary>
-    public static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
+    static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
 
     public static void Build(string scene)
     {
@@ -26,6 +26,13 @@ public static class Scenes
         {
             Debug.LogError("no scene named " + scene);
         }
+    }
+
+    /// <summary>An object the scene was built with, active or not, else an active one of that name.</summary>
+    public static GameObject Find(string name)
+    {
+        GameObject go;
+        return built.TryGetValue(name, out go) ? go : GameObject.Find(name);
     }
 
     static GameObject Make(string name, GameObject parent = null, bool active = true)

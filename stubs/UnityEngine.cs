@@ -368,13 +368,10 @@ namespace UnityEngine
             {
                 mb.started = true;
                 MethodInfo start = Method(mb.GetType(), "Start");
-                if (start != null && start.ReturnType == typeof(IEnumerator))
+                IEnumerator routine = start == null ? null : Invoke(mb, start, null) as IEnumerator;
+                if (routine != null)
                 {
-                    StartRoutine(mb, (IEnumerator)Invoke(mb, start, null));
-                }
-                else
-                {
-                    Call(mb, "Start", null);
+                    StartRoutine(mb, routine);
                 }
             }
             foreach (MonoBehaviour mb in live.Where(b => b.started && running(b)))

@@ -340,19 +340,14 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [NonSerialized] Dictionary<string, object> parameters;
+        [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public bool applyRootMotion;
 
-        Dictionary<string, object> Values
-        {
-            get { return parameters ?? (parameters = new Dictionary<string, object>()); }
-        }
-
-        public void SetBool(string name, bool value) { Values[name] = value; }
-        public bool GetBool(string name) { return Values.ContainsKey(name) && (bool)Values[name]; }
-        public void SetFloat(string name, float value) { Values[name] = value; }
-        public float GetFloat(string name) { return Values.ContainsKey(name) ? (float)Values[name] : 0f; }
-        public void SetInteger(string name, int value) { Values[name] = value; }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public bool GetBool(string name) { return parameters.ContainsKey(name) && (bool)parameters[name]; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public float GetFloat(string name) { return parameters.ContainsKey(name) ? (float)parameters[name] : 0f; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
     }
 
     public class CharacterController : Behaviour

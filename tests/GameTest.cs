@@ -45,8 +45,7 @@ public abstract class GameTest
 
     protected static GameObject Obj(string name)
     {
-        GameObject go;
-        return Scenes.built.TryGetValue(name, out go) ? go : GameObject.Find(name);
+        return Scenes.Find(name);
     }
 
     protected static T Get<T>(string name)
