@@ -83,8 +83,10 @@ public static class Host
     static string Show(GameObject go)
     {
         TextMesh text = go.GetComponent<TextMesh>();
+        tk2dUIProgressBar bar = go.GetComponent<tk2dUIProgressBar>();
         return go.name + " " + (go.activeInHierarchy ? "active" : "inactive") + " position " + go.transform.localPosition
-            + " rotation " + go.transform.localEulerAngles + (text == null ? "" : " text \"" + text.text + "\"");
+            + " rotation " + go.transform.localEulerAngles + (text == null ? "" : " text \"" + text.text + "\"")
+            + (bar == null ? "" : " value " + bar.Value);
     }
 }
 

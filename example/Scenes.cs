@@ -167,7 +167,7 @@ public static class Scenes
         hud.levelUpSound = Make<AudioSource>("levelUpSound");
         hud.player = Make("player");
         hud.player.tag = Constants.TANK3D_TAG_PLAYER;
-        hud.player.AddComponent<HealthController>();
+        hud.player.AddComponent<HealthController>().onHit += hud.onPlayerHit;
         hud.player.AddComponent<CharacterController>();
         Make<NavMeshAgent>("playerAgent", hud.player).enabled = false;
         EnemySpawnManager spawn = Make<EnemySpawnManager>("spawnManager");

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Slides a panel between the local positions of its array, e.g. on screen and off screen.
+/// Slides a panel between the local positions of its array: position 0 shows it, so moving there
+/// makes it active, and 1 takes it off screen.
 /// </summary>
 public class AnimateTweenUsingPositionArray : MonoBehaviour
 {
@@ -10,6 +11,10 @@ public class AnimateTweenUsingPositionArray : MonoBehaviour
 
     public void MoveToPostion(int index, bool immediate, float delay = 0, System.Action onComplete = null)
     {
+        if (index == 0)
+        {
+            gameObject.SetActive(true);
+        }
         if (immediate)
         {
             transform.localPosition = positions[index];

@@ -10,6 +10,8 @@ public class HealthController : MonoBehaviour
     public ObjectType characterType;
     /// <summary>Raised once, when health reaches 0.</summary>
     public event System.Action<GameObject> onDeath = delegate { };
+    /// <summary>Raised on each hit, with the health left and TotalHealth.</summary>
+    public event System.Action<float, float> onHit = delegate { };
     bool isDead;
 
     public void TakeDamage(float amount)
@@ -25,6 +27,7 @@ public class HealthController : MonoBehaviour
             isDead = true;
             onDeath(gameObject);
         }
+        onHit(health, TotalHealth);
     }
 
     public enum ObjectType

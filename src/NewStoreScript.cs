@@ -26,6 +26,6 @@ public class NewStoreScript : MonoBehaviour
 
     public void ShowInAppPanel(bool show)
     {
-        inAppPanel.SetActive(show);
+        inAppPanel.GetComponent<AnimateTweenUsingPositionArray>().MoveToPostion(show ? 0 : 1, false);
     }
 }

@@ -99,12 +99,17 @@ public class GameplayTests : GameTest
     public void HitsLowerTheHealthBarAndNoHealthEndsTheGame()
     {
         Load("office environment");
-        Hud.onPlayerHit(25, 100);
-        Assert.Equal(0.75f, Get<tk2dUIProgressBar>("healthBar").Value);
+        Do("tap HUD onMissionContinuePressed", "tap player TakeDamage 40");
+        Assert.Equal(0.4f, Get<tk2dUIProgressBar>("healthBar").Value, 3);
+        Do("tap Enemy(Clone) OnAttackHit");
+        Assert.Equal(54f, Get<HealthController>("player").health);
+        Assert.Equal(0.46f, Get<tk2dUIProgressBar>("healthBar").Value, 3);
         Assert.False(Hud.getLevelOver());
-        Hud.onPlayerHit(0, 100);
-        Do("wait 0.1");
+        Do("tap player TakeDamage 60", "wait 0.1");
         Assert.True(Hud.getLevelOver() && Get<AudioSource>("playerLoose").isPlaying);
+        Do("wait 10", "tap player TakeDamage 10", "wait 10");
+        Assert.True(Obj("levelFailComplete").activeSelf);
+        Assert.Equal(2, Log.Split("GameAnalytics: Mission1:Fail").Length);
     }
 
     [Fact]
@@ -131,8 +136,7 @@ public class GameplayTests : GameTest
         Do("tap HUD onMissionContinuePressed", "wait 0.5");
         GameObject enemy = Enemies[0];
         Vector3 home = enemy.transform.position;
-        Hud.onPlayerHit(0, 100);
-        Do("wait 8");
+        Do("tap player TakeDamage 100", "wait 8");
         Assert.False(Obj("levelFailComplete").activeSelf);
         Do("wait 1");
         Assert.True(Obj("levelFailComplete").activeSelf && !Obj("hudItems").activeSelf);

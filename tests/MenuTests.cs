@@ -119,8 +119,8 @@ public class MenuTests : GameTest
         Do("tap MainMenu OnEnergyPressed");
         Assert.Equal("7", Text("energyTime"));
         Assert.True(Obj("energyFillButton").activeSelf);
-        Do("tap IAPScreen OnClosePressed", "tap MainMenu OnEnergyRefillPressed");
-        Assert.True(Obj("IAPScreen").activeSelf);
+        Do("tap MainMenu OnEnergyRefillPressed", "wait 1");
+        Assert.True(Obj("IAPScreen").activeSelf && Shown("IAPScreen"));
         Assert.Equal(9, EnergyManager.EnergyValue);
         PreferenceManager.incrementPlayerCoins(15);
         Do("tap MainMenu OnEnergyRefillPressed", "wait 1");
@@ -139,13 +139,13 @@ public class MenuTests : GameTest
         Assert.Equal("25", Text("IAPcoinCurrency"));
         Assert.Equal("300", Text("IAPcashCurrency"));
         Assert.True(Obj("CoinsPanel").activeSelf);
+        Do("tap MainMenu OnAdCoinsPressed", "wait 1", "tap IAPScreen OnClosePressed");
+        Assert.False(Obj("IAPScreen").activeSelf);
         Do("tap MainMenu OnAdCashPressed", "wait 1");
-        Assert.True(Shown("IAPScreen") && Constants.CashSelected);
+        Assert.True(Obj("IAPScreen").activeSelf && Shown("IAPScreen") && Constants.CashSelected);
         Assert.True(Obj("CashPanel").activeSelf && !Obj("CoinsPanel").activeSelf);
         Do("tap IAPScreen Offer3Selected");
         Assert.Contains("Purchase of aape0010 not paid", Log);
-        Do("tap IAPScreen OnClosePressed");
-        Assert.False(Obj("IAPScreen").activeSelf);
     }
 
     [Fact]
