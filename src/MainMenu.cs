@@ -340,7 +340,7 @@ public class MainMenu : MonoBehaviour
         Constants.IAPEventFlowString = "IAPScreen";
         GAManager.LogDesignEvent(Constants.IAPEventFlowString);
         isIAPView = true;
-        IAPScreen.MoveToPostion(0, false, 0f, delegate { IAPScreen.SendMessage("onGetCash"); });
+        IAPScreen.MoveToPostion(0, false, 0f, delegate { IAPScreen.SendMessage("onGetCash"); SetIgnoreInput(false); });
     }
 
     public void OnBackButtonPressed()

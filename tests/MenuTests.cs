@@ -144,6 +144,8 @@ public class MenuTests : GameTest
         Do("tap MainMenu OnAdCashPressed", "wait 1");
         Assert.True(Obj("IAPScreen").activeSelf && Shown("IAPScreen") && Constants.CashSelected);
         Assert.True(Obj("CashPanel").activeSelf && !Obj("CoinsPanel").activeSelf);
+        Do("tap MainMenu OnBackButtonPressed", "wait 1");
+        Assert.False(Shown("IAPScreen"));
         Do("tap IAPScreen Offer3Selected");
         Assert.Contains("Purchase of aape0010 not paid", Log);
     }
