@@ -136,10 +136,10 @@ public class HudScript : MonoBehaviour
 	public void onTimePicked(int val)
 	{
 		TimeToComplete_Timer += val;
-		// Recomputes the bar's drain rate from the remaining seconds, so the bar drains over what
-		// is left. With 30 seconds left and 10 picked up, 40 gives a rate of 0.025 per second. A
-		// pickup when the timer is at -1 would make the divisor zero.
-		rate = 1f /(TimeToComplete_Timer* 1f);
+		// Recomputes the bar's drain rate from the remaining seconds, so the bar's current fill
+		// drains over what is left. With half the bar, 30 seconds left and 10 picked up, 40 gives a
+		// rate of 0.0125 per second. A pickup when the timer is at -1 would make the divisor zero.
+		rate = i_timerBar /(TimeToComplete_Timer* 1f);
 	}
 
 
@@ -155,7 +155,7 @@ public class HudScript : MonoBehaviour
 		TimeToComplete_Timer = timeToComplete;
 		// The loop runs while the count is zero or more, so 60 seconds shows 01:00 down to 00:00,
 		// and gameOver fires about 61 seconds after start. A time pickup extends this loop, since
-		// it reads the same field.
+		// it reads the same field. Once the level is over, won or lost, the countdown stops.
 		while(TimeToComplete_Timer >= 0)
 		{
 			int mins = (TimeToComplete_Timer / 60);
@@ -163,6 +163,8 @@ public class HudScript : MonoBehaviour
 			timerText.text = mins.ToString ("00") + ":" + secs.ToString ("00");
 			TimeToComplete_Timer--;
 			yield return new WaitForSeconds (1);
+			if (levelOver)
+				yield break;
 		}
 		gameOver ();
 	}
@@ -288,9 +290,9 @@ public class HudScript : MonoBehaviour
 	{
 		playerLoose.Play ();
 		BGMusic.Stop();
-		// The handler is added on every call and is never removed here, so a later ad close can
-		// start the game-over sequence again. When no ad is loaded, the coroutine starts directly
-		// instead.
+		// The handler is added once, however often this runs, and removes itself when the ad
+		// closes. When no ad is loaded, the coroutine starts directly instead.
+		GetComponent<ShowTapdaq> ().onAdClose -= showGameoverAfterDelay2;
 		GetComponent<ShowTapdaq> ().onAdClose += showGameoverAfterDelay2;
 		GetComponent<ShowTapdaq> ().ShowTapDaqAd ();
 		if (!GetComponent<ShowTapdaq> ().tapdaqManager.PH2_Ad.isloaded) {
@@ -302,6 +304,7 @@ public class HudScript : MonoBehaviour
 
 	void showGameoverAfterDelay2()
 	{
+		GetComponent<ShowTapdaq> ().onAdClose -= showGameoverAfterDelay2;
 		StartCoroutine (showGameoverAfterDelay ());
 	}
 
@@ -435,6 +438,7 @@ public class HudScript : MonoBehaviour
 
 	public void ShowLevelCompleteFailScreen()
 	{
+		GetComponent<ShowTapdaq> ().onAdClose -= ShowLevelCompleteFailScreen;
 		StartCoroutine (showLvlCompleteAfterDelay (Is_Escapelevel));
 	}
 
@@ -505,6 +509,7 @@ public class HudScript : MonoBehaviour
 	private void RateUsYES()
 	{
 		PreferenceManager.HasRatedUs = true;
+		RateUs.MoveToPostion (1,false,0);
 		Application.OpenURL (string.Empty);
 	}
 

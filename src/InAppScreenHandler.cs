@@ -111,9 +111,9 @@ public class InAppScreenHandler : MonoBehaviour {
 	
 	// Store Close button pressed handling closing store panel
 	public void OnClosePressed(){
-		LeanTween.moveLocalY(gameObject, 500, 1).setEase(LeanTweenType.easeSpring);
-
-		gameObject.SetActive(false);
+		LeanTween.moveLocalY(gameObject, 500, 1).setEase(LeanTweenType.easeSpring).onComplete += delegate {
+			gameObject.SetActive(false);
+		};
 	}
 
     

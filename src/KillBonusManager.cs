@@ -64,11 +64,11 @@ public class KillBonusManager : MonoBehaviour {
 			case HealthController.ObjectType.FURNITURE:
 				if(UnityEngine.Random.Range(0f,1f)>.5f)
 				{
-					if(UnityEngine.Random.Range(0f,1f)==.6f)
+					if(UnityEngine.Random.Range(0f,1f)<.6f)
 					{
 						Instantiate(healthBonus, pos, GO.transform.rotation);
 					}
-					if(UnityEngine.Random.Range(0f,1f)==.6f)
+					if(UnityEngine.Random.Range(0f,1f)<.6f)
 					{
 						Instantiate(TimeBonus, pos, GO.transform.rotation);
 					}

@@ -426,6 +426,7 @@ public class MainMenu : MonoBehaviour
         else if (PreferenceManager.getPlayerCoins() < 10)
         {
             StorePrefab.GetComponent<NewStoreScript>().ShowInAppPanel(true);
+            isIAPView = true;
             OnEnergyRefillCanceled();
 
         }
@@ -434,6 +435,7 @@ public class MainMenu : MonoBehaviour
 
     void OnEnergyRefillCanceled()
     {
+        isEnergyView = false;
         Energy.MoveToPostion(1, false);
     }
 
@@ -471,6 +473,7 @@ public class MainMenu : MonoBehaviour
     void RateUsYES()
     {
         PreferenceManager.HasRatedUs = true;
+        RateUs.MoveToPostion(1, false);
         SetIgnoreInput(false);
         Application.OpenURL("market://details?id=com.example.agentadventure.prisonescape");
     }

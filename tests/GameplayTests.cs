@@ -194,8 +194,9 @@ public class GameplayTests : GameTest
     public void KillsDropBonusesAndTheLastOneCompletesTheLevel()
     {
         Load("office environment", 2);
+        Hud.timeToComplete = 3;
         GameObject first = Obj("Enemy(Clone)");
-        Do("tap Enemy(Clone) TakeDamage 1000", "wait 1.1");
+        Do("tap HUD onMissionContinuePressed", "tap Enemy(Clone) TakeDamage 1000", "wait 1.1");
         Bonus time = Obj("TimeBonus(Clone)").GetComponent<Bonus>();
         Assert.Equal(12, time.value);
         Assert.Equal(first.transform.position, time.transform.position);
@@ -208,6 +209,7 @@ public class GameplayTests : GameTest
         Assert.Equal(22, PreferenceManager.getPlayerCash());
         Assert.Null(GameObject.Find("Enemy(Clone)"));
         Assert.Contains("Mission2:Success", Log);
+        Assert.DoesNotContain("Fail", Log);
     }
 
     [Fact]

@@ -139,7 +139,7 @@ public class MenuTests : GameTest
         Assert.Equal("25", Text("IAPcoinCurrency"));
         Assert.Equal("300", Text("IAPcashCurrency"));
         Assert.True(Obj("CoinsPanel").activeSelf);
-        Do("tap MainMenu OnAdCoinsPressed", "wait 1", "tap IAPScreen OnClosePressed");
+        Do("tap MainMenu OnAdCoinsPressed", "wait 1", "tap IAPScreen OnClosePressed", "wait 1.1");
         Assert.False(Obj("IAPScreen").activeSelf);
         Do("tap MainMenu OnAdCashPressed", "wait 1");
         Assert.True(Obj("IAPScreen").activeSelf && Shown("IAPScreen") && Constants.CashSelected);
